@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+using System.Text.Json.Serialization;
+using Solteto.Pipeline.Json.Util;
+
+namespace Solteto.Pipeline.Json.Types;
+
+internal class JsonPut
+{
+	/// <summary>
+	/// A list form of Put, as opposed to JsonField's named map.
+	/// </summary>
+	public List<JsonField> Put { get; set; } = new();
+}
