@@ -11,7 +11,7 @@ using Solteto.Logging;
 using Solteto.Pipeline.Json.Serialization;
 using Solteto.Pipeline.Json.Types;
 using Solteto.Pipeline.Template;
-using FileAccess = Solteto.Core.FileAccess;
+using JsonObject = Solteto.Pipeline.Json.Types.JsonObject;
 using JsonValue = System.Text.Json.Nodes.JsonValue;
 
 namespace Solteto.Pipeline.Json;

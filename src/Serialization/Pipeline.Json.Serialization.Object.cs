@@ -1,7 +1,6 @@
 using System.IO;
 using Solteto.Core.Object;
 using Solteto.Discovery.Context;
-using Solteto.Discovery.Manager;
 using Solteto.Pipeline.Json.Types;
 using Solteto.Pipeline.Serialization;
 using Solteto.Util;

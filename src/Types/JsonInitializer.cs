@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Solteto.Pipeline.Json.Util;
 
 namespace Solteto.Pipeline.Json.Types;
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Text.Json.Serialization;
-using Solteto.Pipeline.Json.Util;
 
 namespace Solteto.Pipeline.Json.Types;
 
