@@ -1,19 +1,21 @@
 // Does the engine's part of starting the plug-in: loads its assembly, finds its IPipeline by
-// reflection, and loads a game project with it.
+// reflection, and loads a game project with it; on save, starts the game from the project and saves
+// its live scenes.
 using System.Reflection;
 using Solteto.Backend.Reflections;
+using Solteto.Core;
 using Solteto.Graphics;
 using Solteto.Graphics.Animate;
 using Solteto.Pipeline;
 using Solteto.Pipeline.Template;
 
-if (args is not ["load", var projectPath])
+if (args is not (["load", _] or ["save", _, _]))
 {
-    Console.Error.WriteLine("usage: load <project.lyjson>");
+    Console.Error.WriteLine("usage: load <project.lyjson> | save <project.lyjson> <out-folder>");
     return 2;
 }
 
-projectPath = Path.GetFullPath(projectPath);
+var projectPath = Path.GetFullPath(args[1]);
 if (!File.Exists(projectPath))
 {
     Console.Error.WriteLine($"No project file at {projectPath}");
@@ -24,6 +26,24 @@ Assembly.Load("Solteto.Pipeline.Json");
 var pipeline = (IPipeline)Constructors.Construct(Classes.FindAllInheriting<IPipeline>().Single())!;
 
 var result = pipeline.Load(projectPath);
+if (args[0] == "save")
+{
+    foreach (var pipelineScene in result.Scenes)
+    {
+        var scene = new Scene(pipelineScene.Name);
+        scene.GameObjects.AddRange(pipelineScene.Objects.Select(o => o.Create()));
+        Engine.Scenes.All.Add(scene);
+    }
+    Engine.Scenes.Current = Engine.Scenes.All.FirstOrDefault();
+    Console.WriteLine(pipeline.Save(new GameSaveOptions
+    {
+        FileDirectory = Path.GetFullPath(args[2]),
+        ProjectName = Path.GetFileNameWithoutExtension(projectPath),
+        GameSettings = result.Settings
+    }));
+    return 0;
+}
+
 foreach (var scene in result.Scenes)
 {
     Console.WriteLine($"Scene {scene.Name}");

@@ -5,7 +5,10 @@ using System.Text.Json;
 using System.Text.Json.Nodes;
 using System.Text.Json.Serialization;
 using Microsoft.Xna.Framework;
+using Solteto.Backend.Reflections;
+using Solteto.Core.Object;
 using Solteto.Pipeline.Util;
+using Solteto.Util;
 
 namespace Solteto.Pipeline.Template;
 
@@ -31,6 +34,21 @@ public class GameObjectTemplate : CreatorTemplate
     public void AddComponentTemplate(ComponentTemplate template) => this.Components.Add(template);
 
     public void AddChildTemplate(GameObjectTemplate template) => this.Children.Add(template);
+
+    /// <summary>
+    /// Creates a live game object with this template's transform, components and children.
+    /// </summary>
+    public GameObject Create()
+    {
+        var gameObject = new GameObject { Name = this.Name };
+        gameObject.Transform.Position = this.Position;
+        gameObject.Transform.Rotation = this.Rotation;
+        gameObject.Transform.Scale = this.Scale;
+        gameObject.Components.AddRange(this.Components.Select(c => c.Create()));
+        foreach (var child in this.Children)
+            gameObject.AddChild(child.Create());
+        return gameObject;
+    }
 }
 
 /// <summary>
@@ -45,6 +63,25 @@ public class ComponentTemplate(Type componentType) : CreatorTemplate
     public List<FieldTemplate> FieldTemplates { get; } = [];
 
     public PipelineInitializer? Initializer { get; set; }
+
+    /// <summary>
+    /// Creates a live component: each field template's content set on its member, then the
+    /// initializer handed to the component.
+    /// </summary>
+    public Component Create()
+    {
+        var component = (Component)Constructors.Construct(this.ComponentType)!;
+        component.Name = this.Name;
+        foreach (var field in this.FieldTemplates)
+        {
+            if (field.Member is FieldInfo info)
+                info.SetValue(component, field.Content.Read(info.FieldType));
+            else if (field.Member is PropertyInfo property)
+                property.SetValue(component, field.Content.Read(property.PropertyType));
+        }
+        this.Initializer.Apply(component.InitializeFromPipeline);
+        return component;
+    }
 }
 
 /// <summary>

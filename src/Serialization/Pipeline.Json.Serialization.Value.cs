@@ -39,12 +39,14 @@ internal class JsonValueSerializer
             return true;
         }
 
-        // A converter result ends the method here; otherwise the value is stored raw, tagged with
-        // the field's declared type name rather than the runtime type.
-        if (value != null && customSerializer == null && Converters.GetConverter(value.GetType())?.Serialize(value, jsonValue) != null)
-            return true;
+        // A value with a converter ends the method here, and the field is left out when the
+        // converter writes nothing; otherwise the value is stored raw, tagged with the field's
+        // declared type name rather than the runtime type. A null value keeps its "NULL" tag.
+        if (value != null && customSerializer == null && Converters.GetConverter(value.GetType()) is { } converter)
+            return converter.Serialize(value, jsonValue) != null;
         jsonValue.Set(value);
-        jsonValue.Type = fieldContext.Type.Name.ToUpper();
+        if (value != null)
+            jsonValue.Type = fieldContext.Type.Name.ToUpper();
         return true;
     }
 
