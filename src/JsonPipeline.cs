@@ -188,9 +188,7 @@ internal class JsonPipeline : IPipeline
     public static void Serialize(string path, object value)
     {
 #pragma warning disable
-        // OpenOrCreate does not truncate. If the new JSON is shorter than the old file, bytes from
-        // the old content stay at the end.
-        using var fileStream = File.Open(path, FileMode.OpenOrCreate);
+        using var fileStream = File.Open(path, FileMode.Create);
 #pragma warning restore
         JsonSerializer.Serialize<object>(fileStream, value, SerializerOptions);
     }

@@ -78,14 +78,21 @@ public class LoadTests
     }
 
     [Fact]
-    public void SkipsAnObjectWhoseFileIsMissing()
+    public void SkipsMissingAndBrokenObjectsAndStaleFields()
     {
         var project = CopySample();
-        File.Delete(Path.Join(Path.GetDirectoryName(project), "Scenes", "Main", "Chest.gameobj"));
+        var content = Path.Join(Path.GetDirectoryName(project), "Scenes", "Main");
+        File.Delete(Path.Join(content, "Chest.gameobj"));
+        File.WriteAllText(Path.Join(content, "Broken.gameobj"), "{ \"name\": ");
+        var scenePath = Path.Join(content, "..", "Main.scene");
+        File.WriteAllText(scenePath, File.ReadAllText(scenePath).Replace("Chest.gameobj", "Broken.gameobj\" }, { \"ref\": \"Chest.gameobj"));
+        var heroPath = Path.Join(content, "Hero.gameobj");
+        File.WriteAllText(heroPath, File.ReadAllText(heroPath).Replace("\"Health\"", "\"Armor\": { \"type\": \"INT32\", \"value\": 1 }, \"Health\""));
 
         var scene = Assert.Single(StartPipeline().Load(project).Scenes);
 
-        Assert.Equal("Hero", Assert.Single(scene.Objects).Name);
+        var hero = Assert.Single(scene.Objects);
+        Assert.Equal(["Health", "Title", "Facing"], Fields(hero.Components[0]).Keys);
     }
 
     internal static Dictionary<string, PipelineContent> Fields(ComponentTemplate template) =>

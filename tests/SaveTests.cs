@@ -1,6 +1,5 @@
 using Microsoft.Xna.Framework;
 using SampleGame;
-using Solteto.Backend.Reflections;
 using Solteto.Core;
 using Solteto.Core.Object;
 using Solteto.Graphics;
@@ -123,9 +122,8 @@ public class SaveTests
         crate.Components.Add(new Stats { Name = "Crate stats", Health = 3 });
         crate.AddChild(new GameObject { Name = "Lid" });
         var path = Path.Join(Directory.CreateTempSubdirectory().FullName, "Crate.gameobj");
-        var writer = (IContentWriter<GameObject>)Constructors.Construct(Classes.FindAllInheriting<IContentWriter<GameObject>>().Single())!;
 
-        writer.Write(path, crate);
+        ContentTests.Writer<GameObject>().Write(path, crate);
 
         var written = JsonPipeline.Deserialize<Types.JsonObject>(path)!;
         Assert.Equal(7, written.Fields["Weight"].Get<int>());
