@@ -42,6 +42,26 @@ public class SaveTests
         public object? Deserialize(string path) => File.ReadAllText(path);
     }
 
+    [Serialized(Flags = SerializedFlags.DoNotSerialize)]
+    public class Hidden : Component;
+
+    [Serialized(Flags = SerializedFlags.IncludeSuperClass)]
+    public class Boss : Stats
+    {
+        public int Rage;
+    }
+
+    [Serialized(Flags = SerializedFlags.PreferFields)]
+    public class Ledger : Component
+    {
+        public int Total;
+        public readonly int Fixed = 1;
+        private int hidden = 2;
+        [Serialized] private int kept = 3;
+
+        public override void InitializeFromPipeline(PipelineInitializer initializer) => this.Total = this.hidden + this.kept;
+    }
+
     [Serialized]
     public class Crate : GameObject
     {
@@ -58,7 +78,7 @@ public class SaveTests
         var texture = Pipeline.Load<TextureS>(Path.Join(AppContext.BaseDirectory, "Sample", "Art", "hero.png"));
         main.GameObjects[1].Components.Add(new Gear { Texture = texture, Note = "hello" });
         main.GameObjects[1].Components.Add(new Satchel { Counts = [1, 2], Prices = new() { ["apple"] = 3 } });
-        var second = new Scene("Second");
+        var second = new Scene("Second Scene");
         second.GameObjects.Add(new GameObject { Name = "Lamp" });
         Engine.Scenes.All.Clear();
         Engine.Scenes.All.AddRange([main, second]);
@@ -67,10 +87,10 @@ public class SaveTests
 
         var saved = pipeline.Save(new GameSaveOptions { FileDirectory = folder, ProjectName = "Saved" });
 
-        Assert.True(JsonPipeline.Deserialize<JsonScene>(Path.Join(folder, "Scenes", "Second.scene"))!.IsPrimary);
+        Assert.True(JsonPipeline.Deserialize<JsonScene>(Path.Join(folder, "Scenes", "SecondScene.scene"))!.IsPrimary);
         Assert.False(JsonPipeline.Deserialize<JsonScene>(Path.Join(folder, "Scenes", "Main.scene"))!.IsPrimary);
         var scenes = pipeline.Load(saved).Scenes;
-        Assert.Equal(["Main", "Second"], scenes.Select(s => s.Name));
+        Assert.Equal(["Main", "Second Scene"], scenes.Select(s => s.Name));
         Assert.Equal(["Hero", "Chest"], scenes[0].Objects.Select(o => o.Name));
         var hero = scenes[0].Objects[0];
         Assert.Equal((new Vector3(1, 2, 0), new Vector3(2, 2, 1)), (hero.Position, hero.Scale));
@@ -131,5 +151,23 @@ public class SaveTests
         Assert.Equal("Crate", template.Name);
         Assert.Equal(3, Fields(Assert.Single(template.Components))["Health"].Read<int>());
         Assert.Equal("Lid", Assert.Single(template.Children).Name);
+    }
+
+    [Fact]
+    public void AppliesTheSerializationRules()
+    {
+        var room = new GameObject { Name = "Room" };
+        room.Components.AddRange([
+            new Stats { Flags = ComponentFlags.NoInheritSerialization },
+            new Stats { Flags = ComponentFlags.NoInheritSerialization | ComponentFlags.IsBaseComponent },
+            new Hidden(), new Boss(), new Ledger()
+        ]);
+
+        var json = Serialization.GameObjectSerializer.ConvertToJsonObject(room);
+
+        Assert.Equal([typeof(Stats).FullName, typeof(Boss).FullName, typeof(Ledger).FullName], json.Components.Select(c => c.Class));
+        Assert.Equal(["Rage", "Health", "Title", "Facing", "Name", "Flags"], json.Components[1].Fields.Keys);
+        Assert.Null(json.Components[2].Initializer);
+        Assert.Equal(["Total", "kept"], json.Components[2].Fields.Keys);
     }
 }
