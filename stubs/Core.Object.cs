@@ -56,7 +56,6 @@ public class Component
 [Flags]
 public enum ComponentFlags
 {
-    None = 0,
     NoInheritSerialization = 1,
     IsBaseComponent = 2
 }

@@ -39,7 +39,6 @@ public class SerializedAttribute : Attribute
 [Flags]
 public enum SerializedFlags
 {
-    None = 0,
     DoNotSerialize = 1,
     IncludeSuperClass = 2,
     IncludeSuper = IncludeSuperClass,
