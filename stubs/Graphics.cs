@@ -6,16 +6,13 @@ using Solteto.Graphics.Rendering;
 namespace Solteto.Graphics;
 
 /// <summary>
-/// A stand-in for the renderer's texture: it holds the file's bytes and keeps its path.
+/// A stand-in for the renderer's texture: it keeps the path of the file it was read from.
 /// </summary>
 public class TextureS
 {
-    private readonly byte[] data;
-
-    private TextureS(string path, byte[] data)
+    internal TextureS(string path)
     {
         this.Path = path;
-        this.data = data;
     }
 
     public string Path { get; }
@@ -23,9 +20,11 @@ public class TextureS
     /// <summary>
     /// Reads the texture file; throws when it can't.
     /// </summary>
-    public static TextureS FromFile(GraphicsDevice? device, string path) => new(path, File.ReadAllBytes(path));
-
-    internal static TextureS Blank() => new("", []);
+    public static TextureS FromFile(GraphicsDevice? device, string path)
+    {
+        File.ReadAllBytes(path);
+        return new TextureS(path);
+    }
 }
 
 public static class Graphics
@@ -33,7 +32,7 @@ public static class Graphics
     /// <summary>
     /// The texture given in place of one that can't be loaded.
     /// </summary>
-    public static TextureS BlankTexture { get; } = TextureS.Blank();
+    public static TextureS BlankTexture { get; } = new("");
 }
 
 /// <summary>
