@@ -53,23 +53,28 @@ internal class JsonPipeline : IPipeline
     public IPipelineResult Load(string gameDataPath)
     {
         // Scene refs in the project file are resolved relative to the project file's folder, so
-        // the working directory is switched before deserializing and restored afterwards. If a
-        // scene throws, the restore is skipped.
+        // the working directory is switched before deserializing and restored afterwards, also
+        // when a scene throws. The path is made full first, as it would not hold after the switch.
+        gameDataPath = Path.GetFullPath(gameDataPath);
         var current = Directory.GetCurrentDirectory();
         Directory.SetCurrentDirectory(Path.GetDirectoryName(gameDataPath)!);
-
-        // A document that deserializes to null is turned into an exception here instead of failing
-        // later on a null Scenes list.
-        var lyRoot = Deserialize<SoltetoJson>(gameDataPath).ThrowIfNull();
-        // Scenes are built eagerly by ToList so every scene loads while the working directory
-        // still points at the project folder.
-        var result = new JsonPipelineResult(
-            lyRoot.Scenes.Select(f => AssembleScene(f, this.templateConstructor)).ToList(),
-            this.pipelineContext.Attributes,
-            lyRoot.Settings);
-
-        Directory.SetCurrentDirectory(current);
-        return result;
+        try
+        {
+            // A document that deserializes to null is turned into an exception here instead of
+            // failing later on a null Scenes list.
+            var lyRoot = Deserialize<SoltetoJson>(gameDataPath).ThrowIfNull();
+            // Scenes are built eagerly by ToList so every scene loads while the working directory
+            // still points at the project folder.
+            var result = new JsonPipelineResult(
+                lyRoot.Scenes.Select(f => AssembleScene(f, this.templateConstructor)).ToList(),
+                this.pipelineContext.Attributes,
+                lyRoot.Settings);
+            return result;
+        }
+        finally
+        {
+            Directory.SetCurrentDirectory(current);
+        }
     }
 
     /// <inheritdoc />
@@ -115,8 +120,9 @@ internal class JsonPipeline : IPipeline
         // Create directories
         var saveLocation = Path.Join(gameSaveOptions.FileDirectory, gameSaveOptions.ProjectName + ".lyjson");
         // Without an explicit scenes directory, scenes go into a "Scenes" folder next to the
-        // project file.
-        var sceneDirectory = gameSaveOptions.ScenesDirectory ?? Path.Join(gameSaveOptions.FileDirectory, "Scenes");
+        // project file. The folder is made full, as the scene and object refs built from it are
+        // resolved against other folders on load.
+        var sceneDirectory = Path.GetFullPath(gameSaveOptions.ScenesDirectory ?? Path.Join(gameSaveOptions.FileDirectory, "Scenes"));
         Directory.CreateDirectory(sceneDirectory);
 
         var scenes = Engine.Scenes.All.Select(s =>
@@ -139,8 +145,7 @@ internal class JsonPipeline : IPipeline
                 Objects = objects
             };
             
-            // The returned ref holds the full scene path as built from the save options, so a
-            // relative options path gives a relative ref.
+            // The returned ref holds the full scene path.
             Pipeline.SafeSave(scenePath, path => Serialize(path, scene), true);
             return new JsonRef   
             {

@@ -45,7 +45,8 @@ public class LoadTests
     [Fact]
     public void LoadsTheProjectIntoTemplates()
     {
-        var result = StartPipeline().Load(Path.Join(AppContext.BaseDirectory, "Sample", "Game.lyjson"));
+        var project = Path.Join(AppContext.BaseDirectory, "Sample", "Game.lyjson");
+        var result = StartPipeline().Load(project);
 
         var scene = Assert.Single(result.Scenes);
         Assert.Equal("Main", scene.Name);
@@ -75,6 +76,10 @@ public class LoadTests
         var pouch = Assert.Single(hero.Children);
         Assert.Equal("Pouch", pouch.Name);
         Assert.Equal(["coin"], Entries(Assert.Single(pouch.Components)));
+
+        // A project given by a relative path loads the same.
+        var relative = StartPipeline().Load(Path.GetRelativePath(Directory.GetCurrentDirectory(), project));
+        Assert.Equal(["Hero", "Chest"], Assert.Single(relative.Scenes).Objects.Select(o => o.Name));
     }
 
     [Fact]

@@ -83,7 +83,7 @@ public class SaveTests
         Engine.Scenes.All.Clear();
         Engine.Scenes.All.AddRange([main, second]);
         Engine.Scenes.Current = second;
-        var folder = Directory.CreateTempSubdirectory().FullName;
+        var folder = Path.Join("saved", Guid.NewGuid().ToString("N")); // relative to the working directory
 
         var saved = pipeline.Save(new GameSaveOptions { FileDirectory = folder, ProjectName = "Saved" });
 
