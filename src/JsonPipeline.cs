@@ -155,7 +155,7 @@ internal class JsonPipeline : IPipeline
         
         var gameModel = new SoltetoJson
         {
-            Version = 0,
+            Version = SoltetoJson.CurrentVersion,
             Scenes = scenes,
             Settings = gameSaveOptions.GameSettings
         };
