@@ -41,7 +41,6 @@ public enum SerializedFlags
 {
     DoNotSerialize = 1,
     IncludeSuperClass = 2,
-    IncludeSuper = IncludeSuperClass,
     PreferFields = 4
 }
 

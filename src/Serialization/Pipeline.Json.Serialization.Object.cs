@@ -52,8 +52,8 @@ internal class GameObjectSerializer : IContentWriter<GameObject>
         var attribute = context.GetAnnotation<SerializedAttribute>();
         var jObject = new JsonObject() { Name = gameObject.Name };
         // Inherited fields are included only when the type's Serialized annotation carries
-        // IncludeSuper; declared fields are always considered.
-        bool includeSuper = attribute?.Flags.HasFlag(SerializedFlags.IncludeSuper) == true;
+        // IncludeSuperClass; declared fields are always considered.
+        bool includeSuper = attribute?.Flags.HasFlag(SerializedFlags.IncludeSuperClass) == true;
 
         foreach (var fieldContext in context.Fields
                      .Where(f => f.IsDeclared || includeSuper))
