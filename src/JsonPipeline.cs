@@ -65,11 +65,10 @@ internal class JsonPipeline : IPipeline
             var lyRoot = Deserialize<SoltetoJson>(gameDataPath).ThrowIfNull();
             // Scenes are built eagerly by ToList so every scene loads while the working directory
             // still points at the project folder.
-            var result = new JsonPipelineResult(
+            return new JsonPipelineResult(
                 lyRoot.Scenes.Select(f => AssembleScene(f, this.templateConstructor)).ToList(),
                 this.pipelineContext.Attributes,
                 lyRoot.Settings);
-            return result;
         }
         finally
         {
