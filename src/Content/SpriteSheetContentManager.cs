@@ -10,7 +10,7 @@ public class SpriteSheetContentManager : IContentManager<SpriteSheet>
     public SpriteSheet Load(string path)
     {
         // A sheet file that deserializes to null is rejected before any texture is loaded.
-        JsonSpriteSheet jsonSpriteSheet = Core.Exception.Exceptions.ThrowIfNull(JsonPipeline.Deserialize<JsonSpriteSheet>(path))!;
+        JsonSpriteSheet jsonSpriteSheet = Core.Exception.Exceptions.ThrowIfNull(JsonPipeline.Deserialize<JsonSpriteSheet>(path));
 
         // Name and Path are both set to the sheet's own file path.
         SpriteSheet spriteSheet = new SpriteSheet(Pipeline.Load<TextureS>(jsonSpriteSheet.Texture))
